@@ -133,7 +133,7 @@ namespace eQSLMaster {
                                         // iTXt fields are NUL-separated, so the text is taken as
                                         // everything after the last NUL.
                                         comment = strData.Substring(strData.LastIndexOf('\0') + 1);
-                                        blockOffset = filePosition - MAX_BUFFER;
+                                        blockOffset = filePosition - (2 * MAX_BUFFER);
                                         // Same 12 bytes of length, type and CRC as for IEND.
                                         blockLength = chunkSize + 12;
                                         // comment found

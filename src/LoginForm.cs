@@ -103,7 +103,7 @@ namespace eQSLMaster
 
             // The password is saved only when SavePassword is already greater than zero. This form
             // never sets that flag.
-            RegistryKey registry = Registry.CurrentUser.OpenSubKey("Software\\ZaltaTia\\eQSLMaster", true);
+            RegistryKey registry = Registry.CurrentUser.CreateSubKey("Software\\ZaltaTia\\eQSLMaster");
             if (registry != null)
             {
                 try

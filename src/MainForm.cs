@@ -253,7 +253,7 @@ namespace eQSLMaster
 				// file paths passed through unchanged.
 				mLoadQSLThread = new Thread( delegate()
 				{
-					FetchQSLs( "https://www.eqsl.cc/qslcard/" + url );
+					FetchQSLs( WebModel.EQSL_URL + "/qslcard/" + url );
 				} );
 			}
 			else
@@ -617,9 +617,9 @@ namespace eQSLMaster
 				toolStripDropDownFlagged.Visible = showStatusFlag;
 			} ) );
 			//
-			//	Save the card in a local file cache.
+			//	Save the card in a local file cache. Search results belong to no month and are not saved.
 			//
-			if( mCurrentUrl.Contains( "Archive=1" ) )	
+			if( !mInSearch && mCurrentUrl.Contains( "Archive=1" ) )	
 			{
 				mModel.SerializeArchive( mCurrentUrl , eQSLs );
 			}
@@ -1591,9 +1591,9 @@ namespace eQSLMaster
 				// URL it is the text after the last '=', with "%20" turned into '-'; "x=a%20b"
 				// gives "a-b.adi".
 				string fileName = mCurrentUrl;
-				if( fileName.Contains( "\\" ) )
+				if( fileName.Contains( Path.DirectorySeparatorChar.ToString() ) )
 				{
-					fileName = fileName.Substring( fileName.LastIndexOf( "\\" ) + 1 );
+					fileName = fileName.Substring( fileName.LastIndexOf( Path.DirectorySeparatorChar ) + 1 );
 					if( fileName.Contains( "." ) )
 					{
 						fileName = fileName.Substring( 0, fileName.IndexOf( "." ) );
@@ -1819,12 +1819,13 @@ namespace eQSLMaster
 			SaveFileDialog saveFileDialog = new SaveFileDialog();
 			saveFileDialog.Filter = "PNG Files (*.png)|*.png";
 			saveFileDialog.OverwritePrompt = true;
-			saveFileDialog.FileName = mThumbnailData + ".png";
+			// Uses the same cache layout as SaveQSLs, with '/' and '\' in the call turned into '-'
+			// as CacheImage names the file. mThumbnailData has to be non-empty.
+			string name = mThumbnailData.Replace( "/", "-" ).Replace( "\\", "-" );
+			saveFileDialog.FileName = name + ".png";
 			if( saveFileDialog.ShowDialog() == DialogResult.OK )
 			{
-				// Uses the same cache layout as SaveQSLs. mThumbnailData is used as the file name
-				// as received, so it has to be non-empty.
-				string filePath = Path.Combine( mModel.GetQSLCachePath(), mThumbnailData.Substring(0, 1), mThumbnailData + ".png" );
+				string filePath = Path.Combine( mModel.GetQSLCachePath(), name.Substring(0, 1), name + ".png" );
 				if( File.Exists( filePath ) )
 				{
 					try

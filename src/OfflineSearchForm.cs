@@ -62,7 +62,7 @@ namespace eQSLMaster
         private void OnApply(object sender, EventArgs e)
         {
             // Only year and month are stored, and nothing checks that From is not after To.
-            RegistryKey registry = Registry.CurrentUser.OpenSubKey("Software\\ZaltaTia\\eQSLMaster", true);
+            RegistryKey registry = Registry.CurrentUser.CreateSubKey("Software\\ZaltaTia\\eQSLMaster");
             if (registry != null)
             {
                 try

@@ -57,8 +57,8 @@ namespace eQSLMaster {
   }
 
   private void OnOK(object sender, EventArgs e) {
-   // If the key does not exist yet, nothing is saved, yet the dialog still returns OK.
-   RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\ZaltaTia\eQSLMaster", true);
+   // The key is created on a first run, before the main form has ever saved its settings.
+   RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\ZaltaTia\eQSLMaster");
    if( key != null) {
     try {
      key.SetValue("KeepLogged", (checkBoxKeepLogged.Checked) ? 1 : 0);

@@ -22,14 +22,19 @@ namespace eQSLMaster
 		public static int MAX_SEARCH_RESULT_COUNT = 500;
 
 
-		private const string LOGIN_URL = "https://www.eQSL.cc/QSLCard/LoginFinish.cfm";
-		private const string INBOX_URL = @"https://www.eqsl.cc/qslcard/InBoxSelector.cfm?Archive=0&Reject=0";
-		private const string ARCHIVE_URL = @"https://www.eqsl.cc/qslcard/InBoxSelector.cfm?Archive=1&Reject=0";
-		private const string CONFIRM_URL = @"https://www.eqsl.cc/qslcard/ConfirmQSO.cfm?QSLID=";
-		private const string REJECT_URL = @"https://www.eqsl.cc/qslcard/RejectQSO.cfm?QSLID=";
-		private const string MOVEA_URL = @"https://www.eqsl.cc/qslcard/ArchiveeQSLs.cfm";
-		private const string SUBMIT_URL = @"https://www.eqsl.cc/qslcard/UpdateLog.cfm";
-		private const string SEARCH_URL = @"https://eqsl.cc/qslcard/Inbox.cfm?Archive=1&Reject=0&SortOrder=2&DateSort=DESC&LimitCallsign=";
+		/// <summary>
+		/// The card service's address, which the EQSL_URL environment variable can replace.
+		/// </summary>
+		public static readonly string EQSL_URL = Environment.GetEnvironmentVariable("EQSL_URL") ?? "https://www.eqsl.cc";
+
+		private static readonly string LOGIN_URL = EQSL_URL + "/QSLCard/LoginFinish.cfm";
+		private static readonly string INBOX_URL = EQSL_URL + @"/qslcard/InBoxSelector.cfm?Archive=0&Reject=0";
+		private static readonly string ARCHIVE_URL = EQSL_URL + @"/qslcard/InBoxSelector.cfm?Archive=1&Reject=0";
+		private static readonly string CONFIRM_URL = EQSL_URL + @"/qslcard/ConfirmQSO.cfm?QSLID=";
+		private static readonly string REJECT_URL = EQSL_URL + @"/qslcard/RejectQSO.cfm?QSLID=";
+		private static readonly string MOVEA_URL = EQSL_URL + @"/qslcard/ArchiveeQSLs.cfm";
+		private static readonly string SUBMIT_URL = EQSL_URL + @"/qslcard/UpdateLog.cfm";
+		private static readonly string SEARCH_URL = EQSL_URL + @"/qslcard/Inbox.cfm?Archive=1&Reject=0&SortOrder=2&DateSort=DESC&LimitCallsign=";
 
 		private const string COOKIE_FILE = "\\cookies.xml";
 		private const string INDEX_FILE = "\\index.cache";
@@ -175,7 +180,7 @@ namespace eQSLMaster
 				if (callfolders.Count > 0)
 				{
 					mCallsign = callfolders[0];
-					mCallsign = mCallsign.Substring(mCallsign.LastIndexOf("\\") + 1);
+					mCallsign = mCallsign.Substring(mCallsign.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 				}
 			}
 
@@ -307,7 +312,7 @@ namespace eQSLMaster
 							var eQSLs = (ArrayList)deserializer.Deserialize(textReader);
 
 							path = file;
-							path = path.Substring(path.LastIndexOf("\\") + 1);
+							path = path.Substring(path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 							path = path.Substring(0, path.IndexOf(".xml"));
 							path = GetDateLinkTitle(path.Replace("-", "%20"));
 							PageLink link = new PageLink(file, path, eQSLs.Count.ToString());
@@ -458,7 +463,7 @@ namespace eQSLMaster
 								try
 								{
 									wc.Headers.Add(HttpRequestHeader.Cookie, mCookieString);
-									answer = wc.DownloadString(@"https://www.eqsl.cc/qslcard/Inbox.cfm?SetReminder=" + answer);
+									answer = wc.DownloadString(EQSL_URL + @"/qslcard/Inbox.cfm?SetReminder=" + answer);
 								}
 								catch (Exception ex)
 								{
@@ -630,7 +635,7 @@ namespace eQSLMaster
 						try
 						{
 							path = file;
-							path = path.Substring(path.LastIndexOf("\\") + 1);
+							path = path.Substring(path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 							path = path.Substring(0, path.IndexOf(".xml"));
 
 							var value = Convert.ToInt32(path.Replace("-", ""));
@@ -777,7 +782,7 @@ namespace eQSLMaster
 						try
 						{
 							path = file;
-							path = path.Substring(path.LastIndexOf("\\") + 1);
+							path = path.Substring(path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 							path = path.Substring(0, path.IndexOf(".xml"));
 
 							// search depends on date interval but not effective date now
@@ -994,8 +999,8 @@ namespace eQSLMaster
 				var nameValueCollection = new NameValueCollection();
 				nameValueCollection.Add("QSLIDLine1", qslid);
 				nameValueCollection.Add("CheckedLine1", "on");
-				// mUserID is assigned only by Login from the LOGINHAMID cookie. After a restart
-				// that restores cookies from file, it is still empty.
+				// mUserID comes from the LOGINHAMID cookie, set by Login or read back from the
+				// cookie file by ReadCookies.
 				nameValueCollection.Add("CrossCheck", mUserID);
 				nameValueCollection.Add("MaxLines", "1");
 				nameValueCollection.Add("ArchiveButton", "Move checked eQSLs to ARCHIVE");
@@ -1060,6 +1065,10 @@ namespace eQSLMaster
 							{
 								mCallsign = cookies[i].Value;
 							}
+							if (cookies[i].Name == "LOGINHAMID")
+							{
+								mUserID = cookies[i].Value;
+							}
 						}
 					}
 
@@ -1083,7 +1092,7 @@ namespace eQSLMaster
 					if (callfolders.Count > 0)
 					{
 						mCallsign = callfolders[0];
-						mCallsign = mCallsign.Substring(mCallsign.LastIndexOf("\\") + 1);
+						mCallsign = mCallsign.Substring(mCallsign.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 					}
 				}
 			}
@@ -1185,7 +1194,7 @@ namespace eQSLMaster
 							XmlSerializer deserializer = new XmlSerializer(typeof(ArrayList), new Type[] { typeof(eQSL) });
 							ArrayList monthQSLs = (ArrayList)deserializer.Deserialize(textReader);
 							string path = file;
-							path = path.Substring(path.LastIndexOf("\\") + 1);
+							path = path.Substring(path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 							path = path.Substring(0, path.IndexOf(".xml"));
 
 							idxList.Add(new ArchiveLink(path, monthQSLs.Count.ToString()));
@@ -1217,7 +1226,7 @@ namespace eQSLMaster
 				{
 					wc.Headers.Add(HttpRequestHeader.Cookie, mCookieString);
 
-					var answer = wc.DownloadString(@"https://www.eqsl.cc/qslcard/" + thumbnail.QSL.URL);
+					var answer = wc.DownloadString(EQSL_URL + @"/qslcard/" + thumbnail.QSL.URL);
 					var image = ParseQSLDetailPage(answer);
 
 					var ci = new CacheImage(thumbnail.QSL.QSLID, thumbnail.QSL.Call, false);
@@ -1225,7 +1234,7 @@ namespace eQSLMaster
 
 
 					// image is the site-relative path returned by the detail page parser.
-					wc.DownloadFile(new System.Uri(@"https://www.eqsl.cc" + image), destPath);
+					wc.DownloadFile(new System.Uri(EQSL_URL + image), destPath);
 
 					using (FileStream fs = new FileStream(destPath, FileMode.Open, FileAccess.Read))
 					{
@@ -1280,7 +1289,7 @@ namespace eQSLMaster
 					{
 						wc.Headers.Add(HttpRequestHeader.Cookie, mCookieString);
 
-						wc.DownloadFile(new Uri(@"https://www.eqsl.cc/" + thumbnail.QSL.Icon), destPath);
+						wc.DownloadFile(new Uri(EQSL_URL + "/" + thumbnail.QSL.Icon), destPath);
 
 						using (FileStream fs = new FileStream(destPath, FileMode.Open, FileAccess.Read))
 						{
