@@ -17,7 +17,7 @@ namespace eQSLMaster
             RefreshNeeded = false;
             // "DL/K1ABC-123" is the call "DL/K1ABC" and the QSL id "123".
             mQSLID = callAndId.Substring(callAndId.LastIndexOf("-") + 1);
-            string call = callAndId.Substring(0, Math.Max(callAndId.LastIndexOf("-"), 0));
+            string call = callAndId.Substring(0, callAndId.LastIndexOf("-"));
             InitializeComponent();
             Text = call;
             pictureBoxQSL.Image = new CacheImage(mQSLID, call, false).GetImage();

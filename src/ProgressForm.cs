@@ -61,7 +61,7 @@ namespace eQSLMaster
 
             AutoScaleDimensions = new SizeF(6f, 13f);
             AutoScaleMode = AutoScaleMode.Font;
-            ClientSize = new Size(318, 124);
+            ClientSize = new Size(318, 132);
             ControlBox = false;
             Controls.Add(pictureBoxLoading);
             Controls.Add(labelMessage);

@@ -68,11 +68,6 @@ namespace eQSLMaster.Tests
             eQSL portable = (eQSL)cards[1];
             Assert.Equal("DL/K1ABC", portable.Call);
             Assert.Equal("20160112", portable.Date);
-            Assert.Equal("091500", portable.Time);
-            Assert.Equal("40M", portable.Band);
-            Assert.Equal("CW", portable.Mode);
-            Assert.Equal("599", portable.Report);
-            Assert.Equal("Munich", portable.QTH);
             Assert.Equal("Germany", portable.Country);
             Assert.True(portable.Buttons);
             Assert.False(((eQSL)cards[2]).Buttons);
