@@ -95,7 +95,10 @@ namespace eQSLMaster
 					{
 						delimiter = mSource[ mIndex++ ];
 						value = ReadUntil( delimiter.ToString() );
-						mIndex++;
+						if( !IsEnd() )
+						{
+							mIndex++;
+						}
 					}
 					else
 					{
@@ -105,8 +108,8 @@ namespace eQSLMaster
 				mTag.Add( new HtmlAttribute( name, value, delimiter ) );
 			}
 
-			int nextTag = IsEnd() ? -1 : mSource.IndexOf( '<', mIndex );
-			mTag.Html = ( nextTag < 0 ) ? mSource.Substring( System.Math.Min( mIndex, mSource.Length ) ) : mSource.Substring( mIndex, nextTag - mIndex );
+			int nextTag = mSource.IndexOf( '<', mIndex );
+			mTag.Html = mSource.Substring( mIndex, ( ( nextTag < 0 ) ? mSource.Length : nextTag ) - mIndex );
 		}
 
 		private string ReadUntil( string stops )

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -13,6 +15,11 @@ namespace eQSLMaster.Tests
         private static object Field(object owner, string name)
         {
             return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        private static void SetField(object owner, string name, object value)
+        {
+            owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
         }
 
         private static void Call(object owner, string name)
@@ -68,6 +75,31 @@ namespace eQSLMaster.Tests
                 Assert.Equal(XThumbnail.THUMBNAIL_MENU_SAVE_ADIF, Field(form, "mThumbailAction"));
                 ((Timer)Field(form, "mTimerContextMenu")).Enabled = false;
             }
+        }
+
+        [Fact]
+        public void CardImagesAreExportedUnderTheirCacheNames()
+        {
+            WebModel model = new WebModel();
+            string cached = Path.Combine(model.GetQSLCachePath(), "D", "DL-K1ABC-1002.png");
+            Directory.CreateDirectory(Path.GetDirectoryName(cached));
+            File.WriteAllText(cached, "card");
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+
+            using (MainForm form = new MainForm())
+            using (ProgressForm progress = new ProgressForm(form))
+            {
+                // As OnLoad and OnSaveAllAsImages leave them; the progress window's handle exists.
+                SetField(form, "mModel", model);
+                SetField(form, "mProgressForm", progress);
+                Assert.NotEqual(IntPtr.Zero, progress.Handle);
+                ArrayList cards = new ArrayList { new eQSL { Call = "DL/K1ABC", QSLID = "1002" }, new eQSL { Call = "W2XX", QSLID = "1006" } };
+
+                form.GetType().GetMethod("SaveQSLs", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { cards, folder });
+            }
+
+            Assert.Equal(new[] { Path.Combine(folder, "DL-K1ABC-1002.png") }, Directory.GetFiles(folder));
         }
 
         [Fact]
