@@ -231,7 +231,7 @@ namespace eQSLMaster {
                     string strData = "Comment" + '\0' + '\0' + '\0' + 'e' + 'n' + '\0' + '\0' + comment;
 
                     // prepare new buffer (chunk size, chunk type (iTXt = 73 84 88 116), string read as UTF-8, crc32 hash
-                    byte[] chunkSize = BitConverter.GetBytes(Convert.ToUInt32(strData.Length)).Reverse().ToArray();
+                    byte[] chunkSize = BitConverter.GetBytes(Convert.ToUInt32(Encoding.UTF8.GetByteCount(strData))).Reverse().ToArray();
                     fs.Seek(blockOffset, SeekOrigin.Begin);
                     // Truncating at blockOffset means only the buffered bytes survive after the
                     // new chunk.

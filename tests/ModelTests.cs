@@ -67,18 +67,26 @@ namespace eQSLMaster.Tests
             ImageCommentHelper.WriteComments(path, offset, length, "<CALL:5>K1ABC ", 0);
             Assert.Equal(1, ImageCommentHelper.ReadComments(path, out offset, out length, out comment));
             Assert.Equal("<CALL:5>K1ABC ", comment);
-            // A second comment replaces the first.
-            ImageCommentHelper.WriteComments(path, offset, length, "<CALL:5>W2XYZ ", 1);
+            // A second comment replaces the first; its chunk length counts UTF-8 bytes.
+            ImageCommentHelper.WriteComments(path, offset, length, "<NAME:4>José <QTH:6>Málaga ", 1);
             Assert.Equal(1, ImageCommentHelper.ReadComments(path, out offset, out length, out comment));
-            Assert.Equal("<CALL:5>W2XYZ ", comment);
+            Assert.Equal("<NAME:4>José <QTH:6>Málaga ", comment);
 
-            // The chunk's CRC covers its type and data; the CRC-32 check value of "123456789" is
-            // CBF43926.
-            byte[] file = File.ReadAllBytes(path);
-            byte[] typeAndData = file.Skip(offset + 4).Take(length - 8).ToArray();
-            Assert.Equal("iTXt", Encoding.ASCII.GetString(typeAndData, 0, 4));
-            Assert.Equal(file.Skip(offset + length - 4).Take(4), new Crc32().ComputeHash(typeAndData));
+            // Walked by their length fields, the chunks reach IEND, each with a CRC over its type
+            // and data; the CRC-32 check value of "123456789" is CBF43926.
             Assert.Equal(new byte[] { 0xCB, 0xF4, 0x39, 0x26 }, new Crc32().ComputeHash(Encoding.ASCII.GetBytes("123456789")));
+            byte[] file = File.ReadAllBytes(path);
+            int position = 8;
+            string type = "";
+            while (type != "IEND")
+            {
+                int size = (file[position] << 24) | (file[position + 1] << 16) | (file[position + 2] << 8) | file[position + 3];
+                byte[] typeAndData = file.Skip(position + 4).Take(size + 4).ToArray();
+                type = Encoding.ASCII.GetString(typeAndData, 0, 4);
+                Assert.Equal(file.Skip(position + 8 + size).Take(4), new Crc32().ComputeHash(typeAndData));
+                position += size + 12;
+            }
+            Assert.Equal(file.Length, position);
             using (Bitmap reloaded = new Bitmap(path))
             {
                 Assert.Equal(80, reloaded.Height);

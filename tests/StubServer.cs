@@ -56,7 +56,7 @@ namespace eQSLMaster.Tests
                 UseShellExecute = false,
                 RedirectStandardOutput = true
             });
-            AppDomain.CurrentDomain.ProcessExit += (sender, e) => stub.Kill();
+            AppDomain.CurrentDomain.DomainUnload += (sender, e) => stub.Kill();
             stub.StandardOutput.ReadLine();
 
             // WebModel is not named in this method: Mono may initialise a class's statics when it
