@@ -178,7 +178,10 @@ namespace eQSLMaster
             if (mImage != null)
             {
                 // The size is fixed at 64x40, so the aspect ratio isn't kept.
-                ResizeImage(mImage, 64, 40).Save(mImagePath, ImageFormat.Jpeg);
+                using (Bitmap bmpSmall = ResizeImage(mImage, 64, 40))
+                {
+                    bmpSmall.Save(mImagePath, ImageFormat.Jpeg);
+                }
             }
             else if (File.Exists(mImagePath))
             {

@@ -248,13 +248,14 @@ namespace eQSLMaster {
                     byte[] crcHash = CalculateCrc(pngChunks[PngChunks.iTXt], commentData);
                     fs.Write(crcHash, 0, crcHash.Length);
                     fs.Write(remainingFileBuffer, 0, iRemaining);
+                    return true;
                 } catch (IOException) {
                 } finally {
                     fs.Flush();
                     fs.Close();
                 }
             }
-            // Every path returns false, including after a completed write.
+            // Only a completed write returns true.
             return false;
         }
 

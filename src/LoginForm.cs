@@ -58,10 +58,13 @@ namespace eQSLMaster
                             }
                         }
                     }
-                    registry.Close();
                 }
                 catch (Exception)
                 {
+                }
+                finally
+                {
+                    registry.Close();
                 }
             }
         }
@@ -118,10 +121,13 @@ namespace eQSLMaster
                             registry.SetValue("Password", enc);
                         }
                     }
-                    registry.Close();
                 }
                 catch (Exception)
                 {
+                }
+                finally
+                {
+                    registry.Close();
                 }
             }
 
@@ -180,8 +186,8 @@ namespace eQSLMaster
             }
 
             // Only a successful login reaches this line. A failure leaves the form open for
-            // another try.
-            DialogResult = DialogResult.OK;
+            // another try. The form's own thread sets the result.
+            Invoke(new MethodInvoker(delegate () { DialogResult = DialogResult.OK; }));
         }
 
         /// <summary>

@@ -88,8 +88,10 @@ namespace eQSLMaster
 			buttonSearchOptions.Enabled = false;
 			//
 			GetSettings();
-			// UpdateUI enables the online buttons from this flag.
+			// UpdateUI enables the online buttons from this flag. Online mode follows it, as after
+			// a login.
 			mHaveCookies = mModel.ReadCookies();
+			mOnlineMode = mHaveCookies;
 			UpdateUI();
 			if( mLoadInboxAtStartup || mLoadLatestQSLsAtStartup )
 			{
@@ -366,7 +368,7 @@ namespace eQSLMaster
 				{
 					listViewNavigator.AutoSizeColumnList();
 				}
-				listViewNavigator.SuspendLayout();
+				listViewNavigator.ResumeLayout();
 				pictureBoxProgress.Visible = false;
 			} ) );
 		}
@@ -426,7 +428,7 @@ namespace eQSLMaster
 				{
 					listViewNavigator.AutoSizeColumnList();
 				}
-				listViewNavigator.SuspendLayout();
+				listViewNavigator.ResumeLayout();
 				//
 				// Get latest month qsl cards at startup if configured.
 				//
@@ -583,11 +585,11 @@ namespace eQSLMaster
 					}
 					if( itemsInRow < 0 )
 					{
-						itemsInRow = panelQSLs.Width / ( thumbnail.Width + (int)( 1.5 * mMargin ) );
+						itemsInRow = Math.Max( 1, panelQSLs.Width / ( thumbnail.Width + (int)( 1.5 * mMargin ) ) );
 					}
 					// Same grid formula as OnResize, indexed by the number of cards already added,
-					// so filtered cards leave no gaps. On a panel narrower than one card,
-					// itemsInRow is 0 and the modulo throws; the catch then leaves that card out.
+					// so filtered cards leave no gaps. A panel narrower than one card gets one
+					// card per row.
 					thumbnail.Left = pointScroll.X + mMargin + ( thumbnail.Width + mMargin ) * ( panelQSLs.Controls.Count % itemsInRow );
 					thumbnail.Top = pointScroll.Y + mMargin + ( thumbnail.Height + mMargin ) * ( panelQSLs.Controls.Count / itemsInRow );
 					// Controls must be added on the UI thread. The delegate also copies the QSL's
@@ -684,7 +686,7 @@ namespace eQSLMaster
 					}
 					if( itemsInRow < 0 )
 					{
-						itemsInRow = panelQSLs.Width / ( thumbnail.Width + (int)( 1.5 * mMargin ) );
+						itemsInRow = Math.Max( 1, panelQSLs.Width / ( thumbnail.Width + (int)( 1.5 * mMargin ) ) );
 					}
 					thumbnail.Left = pointScroll.X + mMargin + ( thumbnail.Width + mMargin ) * ( panelQSLs.Controls.Count % itemsInRow );
 					thumbnail.Top = pointScroll.Y + mMargin + ( thumbnail.Height + mMargin ) * ( panelQSLs.Controls.Count / itemsInRow );
@@ -1117,7 +1119,8 @@ namespace eQSLMaster
 
 		private void FillSearchFromCache()
 		{
-			// Only offline searches fill mArraySearchResults; in online mode the thread just ends.
+			// Only offline searches fill mArraySearchResults; in online mode the thread only closes
+			// the progress form.
 			if( ! mOnlineMode )
 			{
 				Point pointScroll = new Point( 0, 0 );
@@ -1155,6 +1158,19 @@ namespace eQSLMaster
 							buttonSaveQSL.Enabled = true;
 							buttonSaveADIF.Enabled = true;
 						}
+						mProgressForm.Close();
+					} ) );
+				}
+				catch( Exception )
+				{
+				}
+			}
+			else
+			{
+				try
+				{
+					panelQSLs.Invoke(new MethodInvoker(delegate()
+					{
 						mProgressForm.Close();
 					} ) );
 				}
@@ -1936,7 +1952,7 @@ namespace eQSLMaster
 				}
 				if( itemsInRow < 0 )
 				{
-					itemsInRow = panelQSLs.Width / ( thumbnail.Width + (int)( 1.5 * mMargin ) );
+					itemsInRow = Math.Max( 1, panelQSLs.Width / ( thumbnail.Width + (int)( 1.5 * mMargin ) ) );
 				}
 				thumbnail.Left = pointScroll.X + mMargin + ( thumbnail.Width + mMargin ) * ( panelQSLs.Controls.Count % itemsInRow );
 				thumbnail.Top = pointScroll.Y + mMargin + ( thumbnail.Height + mMargin ) * ( panelQSLs.Controls.Count / itemsInRow );

@@ -128,22 +128,29 @@ namespace eQSLMaster
                     }
                 }
 
-                dateTimeFrom.Invoke(new MethodInvoker(
-                    delegate ()
-                    {
-                        // The day is fixed at 1, since only month and year are shown.
-                        dateTimeFrom.Value = new DateTime(yearFrom, monthFrom, 1);
-                        dateTimeFrom.Enabled = true;
-                        buttonApply.Enabled = true;
-                    }
-                ));
-                dateTimeTo.Invoke(new MethodInvoker(
-                    delegate ()
-                    {
-                        dateTimeTo.Value = new DateTime(yearTo, monthTo, 1);
-                        dateTimeTo.Enabled = true;
-                    }
-                ));
+                // The popup may have closed meanwhile; its disposed controls are then left alone.
+                try
+                {
+                    dateTimeFrom.Invoke(new MethodInvoker(
+                        delegate ()
+                        {
+                            // The day is fixed at 1, since only month and year are shown.
+                            dateTimeFrom.Value = new DateTime(yearFrom, monthFrom, 1);
+                            dateTimeFrom.Enabled = true;
+                            buttonApply.Enabled = true;
+                        }
+                    ));
+                    dateTimeTo.Invoke(new MethodInvoker(
+                        delegate ()
+                        {
+                            dateTimeTo.Value = new DateTime(yearTo, monthTo, 1);
+                            dateTimeTo.Enabled = true;
+                        }
+                    ));
+                }
+                catch (Exception)
+                {
+                }
             }
         }
 

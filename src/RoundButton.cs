@@ -92,9 +92,11 @@ namespace eQSLMaster
             foramt.LineAlignment = StringAlignment.Center;
             foramt.Alignment = StringAlignment.Center; 
             pevent.Graphics.DrawString(Text, this.Font, foreBrush, bounds, foramt);
-            // Brushes are created on every paint, so they are disposed here after drawing.
+            // Brushes and the format are created on every paint, so they are disposed here after
+            // drawing.
             foreBrush.Dispose();
             brush.Dispose();
+            foramt.Dispose();
         }
 
         protected override void OnHandleCreated(System.EventArgs e)

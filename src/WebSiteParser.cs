@@ -18,7 +18,7 @@ namespace eQSLMaster {
           HtmlAttributeList myList2 = myParser.GetTag();
           if (myList2.Name == "area") {
             if (myList2["href"] != null && myList2["title"] != null) {
-              myList.Add(new PageLink(myList2["href"].Value, myList2["title"].Value, myList2["html"].Value));
+              myList.Add(new PageLink(myList2["href"].Value, myList2["title"].Value, myList2.Html != null ? myList2.Html : ""));
             }
           }
         }

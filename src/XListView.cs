@@ -43,11 +43,11 @@ namespace eQSLMaster {
         if (hit.SubItem.Name == "Link") {
           // The whole list repaints only when the hovered row changes, or after the mouse has left
           // (-1).
+          mCurrHitRow = hit.Item.Index;
           if ((mCurrHitRow != mLastHitRow) || (mLastHitRow == -1)) {
             this.Invalidate();
             mLastHitRow = mCurrHitRow;
           }
-          mCurrHitRow = hit.Item.Index;
           Cursor = Cursors.Hand;
         }
         else {
@@ -112,6 +112,7 @@ namespace eQSLMaster {
             format.Alignment = StringAlignment.Center;
             format.LineAlignment = StringAlignment.Center;
             e.Graphics.DrawString(e.SubItem.Text, font, SystemBrushes.ControlText, e.Bounds, format);
+            format.Dispose();
           }
         }
         else {
@@ -133,6 +134,7 @@ namespace eQSLMaster {
               brush = SystemBrushes.HotTrack;
             }
             e.Graphics.DrawString(e.SubItem.Text, font, brush, e.Bounds, format);
+            format.Dispose();
           }
         }
       }

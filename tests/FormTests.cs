@@ -12,7 +12,7 @@ namespace eQSLMaster.Tests
     {
         private const string KEY = "Software\\ZaltaTia\\eQSLMaster";
 
-        private static object Field(object owner, string name)
+        internal static object Field(object owner, string name)
         {
             return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
         }
@@ -22,9 +22,9 @@ namespace eQSLMaster.Tests
             owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
         }
 
-        private static void Call(object owner, string name)
+        internal static void Call(object owner, string name)
         {
-            owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, new object[] { null, EventArgs.Empty });
+            owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(object), typeof(EventArgs) }, null).Invoke(owner, new object[] { null, EventArgs.Empty });
         }
 
         public FormTests()
@@ -100,6 +100,27 @@ namespace eQSLMaster.Tests
             }
 
             Assert.Equal(new[] { Path.Combine(folder, "DL-K1ABC-1002.png") }, Directory.GetFiles(folder));
+        }
+
+        [Fact]
+        public void FilterAfterAnOnlineSearchClosesItsProgressWindow()
+        {
+            using (MainForm form = new MainForm())
+            using (Timer failSafe = new Timer { Interval = 5000 })
+            {
+                // As OnLoad and an online search leave them.
+                SetField(form, "mArraySearchResults", new ArrayList());
+                SetField(form, "mOnlineMode", true);
+                SetField(form, "mInSearch", true);
+                Assert.NotEqual(IntPtr.Zero, ((Control)Field(form, "panelQSLs")).Handle);
+                bool closedByTest = false;
+                failSafe.Tick += (sender, e) => { failSafe.Stop(); closedByTest = true; ((Form)Field(form, "mProgressForm")).Close(); };
+                failSafe.Start();
+
+                Call(form, "OnShowNotConfirmed");
+
+                Assert.False(closedByTest);
+            }
         }
 
         [Fact]

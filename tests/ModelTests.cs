@@ -64,7 +64,7 @@ namespace eQSLMaster.Tests
             string comment;
 
             Assert.Equal(0, ImageCommentHelper.ReadComments(path, out offset, out length, out comment));
-            ImageCommentHelper.WriteComments(path, offset, length, "<CALL:5>K1ABC ", 0);
+            Assert.True(ImageCommentHelper.WriteComments(path, offset, length, "<CALL:5>K1ABC ", 0));
             Assert.Equal(1, ImageCommentHelper.ReadComments(path, out offset, out length, out comment));
             Assert.Equal("<CALL:5>K1ABC ", comment);
             // A second comment replaces the first; its chunk length counts UTF-8 bytes.

@@ -1,6 +1,11 @@
+using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
 using Xunit;
 
 namespace eQSLMaster.Tests
@@ -53,6 +58,29 @@ namespace eQSLMaster.Tests
             months.Clear();
             Assert.True(mModel.FetchOfflineLinks(ref months));
             Assert.Equal(new[] { "2016 February", "2016 January", "2016 March" }, months.Cast<PageLink>().Select(link => link.Title).OrderBy(text => text));
+
+            // A start without cookies that loads the inbox at startup lists the cached months.
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\ZaltaTia\\eQSLMaster"))
+            using (MainForm form = new MainForm())
+            {
+                key.SetValue("LoadInbox", 1);
+                try
+                {
+                    form.Show();
+                    Thread listing = (Thread)FormTests.Field(form, "mLoadListingThread");
+                    while (listing != null && listing.IsAlive)
+                    {
+                        Application.DoEvents();
+                    }
+                    Application.DoEvents();
+                }
+                finally
+                {
+                    key.DeleteValue("LoadInbox");
+                }
+
+                Assert.Equal(3, ((ListView)FormTests.Field(form, "listViewNavigator")).Items.Count);
+            }
         }
 
         [Fact]
@@ -71,6 +99,11 @@ namespace eQSLMaster.Tests
                 Assert.Equal(new System.DateTime(2016, 1, 1), from);
                 Assert.Equal(new System.DateTime(2016, 3, 1), to);
             }
+
+            // The popup may close before the interval arrives.
+            OfflineSearchForm popup = new OfflineSearchForm(mModel);
+            popup.Dispose();
+            typeof(OfflineSearchForm).GetMethod("ObtainDateInterval", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(popup, null);
         }
 
         [Fact]
@@ -93,6 +126,22 @@ namespace eQSLMaster.Tests
                 }
 
                 Assert.Equal(new[] { "K1XYZ" }, found.Cast<eQSL>().Select(qsl => qsl.Call));
+            }
+
+            // The main form's search, on a panel narrower than one card, shows one card a row.
+            using (MainForm form = new MainForm())
+            {
+                FormTests.Call(form, "OnLoad");
+                Panel panel = (Panel)FormTests.Field(form, "panelQSLs");
+                panel.Width = 100;
+                Assert.NotEqual(IntPtr.Zero, form.Handle);
+                Assert.NotEqual(IntPtr.Zero, panel.Handle);
+
+                form.GetType().GetMethod("SearchInThread", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { "K1", 201601, 201603 });
+
+                Assert.Equal(2, panel.Controls.Count);
+                Assert.Equal(panel.Controls[0].Left, panel.Controls[1].Left);
+                Assert.True(panel.Controls[1].Top > panel.Controls[0].Bottom);
             }
         }
     }

@@ -50,6 +50,10 @@ namespace eQSLMaster.Tests
             Assert.Equal("3", ((PageLink)links[0]).Html);
             Assert.Equal("InBox.cfm?Archive=1&Reject=0&LimitDateMonth=2016%2002", ((PageLink)links[1]).URL);
             Assert.Equal("12", ((PageLink)links[1]).Html);
+
+            // An image map's areas, which carry no attribute named html.
+            links = new WebSiteParser().GetIndexPageLinks("<MAP><AREA HREF=\"InBox.cfm?Archive=0\" TITLE=\"Inbox\"></MAP>");
+            Assert.Equal("InBox.cfm?Archive=0", ((PageLink)Assert.Single(links)).URL);
         }
 
         [Fact]
